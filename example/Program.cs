@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 
 // The start: does the Unity Player's part. It builds the six scenes as their scene files would hold them, opens
 // "loading", runs frames, takes the player's actions as typed commands and prints what the screen shows.
@@ -32,15 +31,15 @@ public static class Program
         Engine.scenes["main"] = MainScene;
         Engine.scenes["gameOver"] = GameOverScene;
         Engine.scenes["stats"] = StatsScene;
-        SceneManager.LoadScene("loading");
-        Engine.Frame();
+        Engine.Load("loading");
     }
 
-    // type TEXT, click METHOD (a button), tap, wait SECONDS: each runs at least one frame.
+    // type TEXT (one frame), click METHOD (a button; 0.1 s), tap (one frame), wait SECONDS.
     public static void Do(string command)
     {
         var words = command.Split(' ', 2);
         string arg = words.Length > 1 ? words[1] : "";
+        float seconds = 0;
         if (words[0] == "type")
             Object.FindObjectOfType<InputField>()?.text = arg;
         else if (words[0] == "click")
@@ -51,18 +50,16 @@ public static class Program
             if (button.method == null)
                 System.Console.WriteLine("No button " + arg);
             button.method?.Invoke(button.b, null);
+            seconds = 0.1f;
         }
-        else if (words[0] == "wait" && float.TryParse(arg, out float seconds))
-        {
-            for (int i = 1; i < seconds * 60; i++)
-                Engine.Frame();
-        }
-        else if (words[0] != "tap")
+        else if (!(words[0] == "wait" && float.TryParse(arg, out seconds)) && words[0] != "tap")
         {
             System.Console.WriteLine("Commands: type TEXT, click METHOD, tap, wait SECONDS");
             return;
         }
         Engine.Frame(words[0] == "tap");
+        for (int i = 1; i < seconds * 60; i++)
+            Engine.Frame();
     }
 
     // The scene's name, then each active Text's text and each active sprite with its position.
@@ -71,12 +68,13 @@ public static class Program
         var lines = new List<string> { "[" + Engine.scene + "]" };
         foreach (var g in Engine.Objects())
         {
-            var text = g.GetComponent<Text>();
+            string text = g.GetComponent<Text>()?.text ?? g.GetComponent<InputField>()?.text;
             var image = g.GetComponent<SpriteRenderer>();
             if (text != null)
-                lines.Add(g.name + ": " + Regex.Replace(text.text, "<.*?>", ""));
+                lines.Add(g.name + ": " + Regex.Replace(text, "<.*?>", ""));
             if (image != null)
-                lines.Add(g.name + ": " + image.sprite?.name + " at (" + g.transform.position.x.ToString("0.0") + ", " + g.transform.position.y.ToString("0.0") + ")");
+                lines.Add(g.name + ": " + image.sprite?.name + " at (" + g.transform.position.x.ToString("0.0") + ", " + g.transform.position.y.ToString("0.0") + ")"
+                    + (image.size.x > 0 ? " width " + image.size.x.ToString("0.0") : ""));
         }
         return string.Join("\n", lines);
     }

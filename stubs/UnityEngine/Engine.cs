@@ -66,14 +66,19 @@ namespace UnityEngine
                     }
                 }
             tap = false;
-            if (pending == null)
-                return;
-            scene = pending;
+            if (pending != null)
+                Load(pending);
+        }
+
+        // Every object of the old scene goes; the new scene's objects are built as its scene file holds them.
+        public static void Load(string name)
+        {
+            scene = name;
             pending = null;
             roots = new List<Transform>();
             coroutines.Clear();
             touching.Clear();
-            scenes[scene]();
+            scenes[name]();
         }
     }
 

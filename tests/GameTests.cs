@@ -167,7 +167,11 @@ public class GameTests
         var food = Hit("Food");
         Assert.Equal((1, "HP++", true, false), (game.health, Shown("touchToStart"), game.health1.activeSelf, game.health2.activeSelf));
         Assert.DoesNotContain(food, Engine.Objects());
-        Hit("EndGameObject");
+        for (int i = 0; i < 3; i++)
+            Hit("Food");
+        Assert.Equal((3, true), (game.health, game.health3.activeSelf));
+        for (int i = 0; i < 3; i++)
+            Hit("EndGameObject");
         Assert.Equal((0, "Ouch!", false), (game.health, Shown("touchToStart"), game.health1.activeSelf));
         Hit("EndGameObject");
         Assert.Equal("gameOver", Engine.scene);

@@ -32,6 +32,7 @@ public class GameTests
         Program.Do("wait 0.1");
     }
 
+    // The server stand-in on a free loopback port; with a null event, nothing listens there.
     static string Server(string specialEvent = "")
     {
         var free = new TcpListener(IPAddress.Loopback, 0);
@@ -68,9 +69,11 @@ public class GameTests
         return UnityEngine.Object.FindObjectOfType<Game>();
     }
 
+    // A copy of the scene's prefab with that tag, put on the fish for one frame.
     static GameObject Hit(string tag)
     {
-        var prefab = UnityEngine.Object.FindObjectOfType<ObjectsSpawning>().upObjects.Concat(UnityEngine.Object.FindObjectOfType<ObjectsSpawning>().middleObjects).First(o => o.tag == tag);
+        var spawning = UnityEngine.Object.FindObjectOfType<ObjectsSpawning>();
+        var prefab = spawning.upObjects.Concat(spawning.middleObjects).First(o => o.tag == tag);
         var hit = UnityEngine.Object.Instantiate(prefab);
         hit.transform.position = UnityEngine.Object.FindObjectOfType<Game>().fish.position;
         Engine.Frame();

@@ -118,6 +118,7 @@ public static class Program
         var g = Make(name, 0, 0, null, typeof(IngameObject), typeof(Collider2D), typeof(SpriteRenderer));
         g.tag = tag;
         g.GetComponent<IngameObject>().objType = type;
+        g.GetComponent<IngameObject>().speed = 30;
         g.GetComponent<SpriteRenderer>().sprite = new Sprite { name = name };
         return Prefab(g);
     }

@@ -131,6 +131,8 @@ public class GameTests
         Program.Do("tap");
         var game = UnityEngine.Object.FindObjectOfType<Game>();
         Assert.Equal("", Shown("touchToStart"));
+        Frames(20);
+        Assert.InRange(game.fish.rotation.eulerAngles.z, 20, 90);
         for (int i = 0; i < 600 && UnityEngine.Object.FindObjectOfType<IngameObject>() == null; i++)
             Engine.Frame();
         var spawned = UnityEngine.Object.FindObjectOfType<IngameObject>();
@@ -185,11 +187,14 @@ public class GameTests
     {
         StartRun();
         Hit("Food");
-        Frames(30);
+        Frames(20);
+        Score.StopCounting();
         int score = Score.GetScore();
+        Frames(6);
+        PlayerPrefs.SetInt("TotalScore", 100000);
         Hit("ForceEndGameObject");
         Assert.Equal("gameOver", Engine.scene);
-        Assert.Equal((score, 0, score), (PlayerPrefs.GetInt("Score"), PlayerPrefs.GetInt("RageScore"), PlayerPrefs.GetInt("TotalScore")));
+        Assert.Equal((score, 0, 100000), (PlayerPrefs.GetInt("Score"), PlayerPrefs.GetInt("RageScore"), PlayerPrefs.GetInt("TotalScore")));
         Engine.Frame();
         Assert.Equal(("Total Score: " + score, "Rage Bonus: 0", "Swimmed: " + score), (Shown("score"), Shown("rageBonus"), Shown("swimmed")));
         Program.Do("click RestartGame");

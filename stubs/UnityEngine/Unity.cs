@@ -49,14 +49,16 @@ namespace UnityEngine
         }
     }
 
-    // Only turns about z, as a 2D game does; z is the quaternion's z part.
+    // Only turns about z, as a 2D game does; z and w are the quaternion's parts.
     public struct Quaternion
     {
-        public float z;
+        public float z, w;
+
+        public Vector3 eulerAngles { get { return new Vector3(0, 0, (2 * MathF.Atan2(z, w) * Mathf.Rad2Deg + 360) % 360); } }
 
         public static Quaternion Euler(float x, float y, float z)
         {
-            return new Quaternion { z = MathF.Sin(z * Mathf.Deg2Rad / 2) };
+            return new Quaternion { z = MathF.Sin(z * Mathf.Deg2Rad / 2), w = MathF.Cos(z * Mathf.Deg2Rad / 2) };
         }
     }
 
@@ -77,6 +79,13 @@ namespace UnityEngine
             float temp = (currentVelocity + omega * change) * Time.deltaTime;
             currentVelocity = (currentVelocity - omega * temp) * exp;
             return target + (change + temp) * exp;
+        }
+
+        // As SmoothDamp, the short way round to the target angle in degrees.
+        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
+        {
+            float delta = ((target - current) % 360 + 540) % 360 - 180;
+            return SmoothDamp(current, current + delta, ref currentVelocity, smoothTime);
         }
     }
 

@@ -32,7 +32,7 @@ public class AuthMenu : MonoBehaviour
         {
             if (!System.Convert.ToBoolean(w.text))
             {
-                PlayerPrefs.SetString("Username", input.text);
+                PlayerPrefs.SetString("Username", username);
                 SceneManager.LoadScene("main");
             }
             else

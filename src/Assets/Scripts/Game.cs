@@ -143,7 +143,6 @@ public class Game : MonoBehaviour
         PlayerPrefs.SetInt("Score", Score.GetScore());
         PlayerPrefs.SetInt("RageScore", Score.GetRageModeScore());
 
-        PlayerPrefs.SetInt("TotalScore", Score.GetScore()+Score.GetRageModeScore());
         if (PlayerPrefs.HasKey("TotalScore"))
         {
             if (PlayerPrefs.GetInt("TotalScore") < Score.GetScore() + Score.GetRageModeScore())
@@ -180,7 +179,7 @@ public class Game : MonoBehaviour
             {
                 var dir = target.position - fish.position;
                 float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
-                fish.rotation = Quaternion.Euler(0, 0, Mathf.SmoothDamp(transform.rotation.z, angle, ref yVelocity, lookSpeed));
+                fish.rotation = Quaternion.Euler(0, 0, Mathf.SmoothDampAngle(fish.rotation.eulerAngles.z, angle, ref yVelocity, lookSpeed));
                 RageMode = false;
             }
         }

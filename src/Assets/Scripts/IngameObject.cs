@@ -24,7 +24,7 @@ public class IngameObject : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(0.001f);
-            transform.position = new Vector3(transform.position.x - 0.5f, transform.position.y, transform.position.z);
+            transform.position = new Vector3(transform.position.x - speed * Time.deltaTime, transform.position.y, transform.position.z);
             if (transform.position.x <= -50)
             {
                 Destroy(this.gameObject);

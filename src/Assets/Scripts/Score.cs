@@ -11,6 +11,7 @@ public class Score : MonoBehaviour
 
     public int score;
     public int rageModeTimeBonus;
+    IEnumerator counting;
 
     private void Start()
     {
@@ -19,7 +20,7 @@ public class Score : MonoBehaviour
 
     public static void StartCountScore()
     {
-        Current.StartCoroutine(Current.CountScore());
+        Current.StartCoroutine(Current.counting = Current.CountScore());
     }
 
     IEnumerator CountScore()
@@ -52,7 +53,7 @@ public class Score : MonoBehaviour
 
     public static void StopCounting()
     {
-        Current.StopCoroutine(Current.CountScore());
+        Current.StopCoroutine(Current.counting);
     }
 
     public static int GetScore() { return Current.score; }

@@ -35,59 +35,59 @@ public class ObjectsSpawning : MonoBehaviour
 
     void SpawnObject()
     {
-        int ido = Random.Range(-1, 8);
-        if(ido == 0)
+        int place = Random.Range(-1, 8);
+        if(place == 0)
         {
-            int ido_2 = Random.Range(0, upObjects.Length);
-            GameObject newObject = Instantiate(upObjects[ido_2]);
+            int index = Random.Range(0, upObjects.Length);
+            GameObject newObject = Instantiate(upObjects[index]);
             newObject.transform.position = upObjectPos.position;
             newObject.GetComponent<IngameObject>().StartObject();
         }
 
-        if(ido == 1)
+        if(place == 1)
         {
-            int ido_2 = Random.Range(0, downObjects.Length);
-            GameObject newObject = Instantiate(downObjects[ido_2]);
+            int index = Random.Range(0, downObjects.Length);
+            GameObject newObject = Instantiate(downObjects[index]);
             newObject.transform.position = downObjectPos.position;
             newObject.GetComponent<IngameObject>().StartObject();
         }
 
-        if (ido == 2)
+        if (place == 2)
         {
-            int ido_2 = Random.Range(0, downObjects.Length);
-            GameObject newObject = Instantiate(downObjects[ido_2]);
+            int index = Random.Range(0, downObjects.Length);
+            GameObject newObject = Instantiate(downObjects[index]);
             newObject.transform.position = downObjectPos.position;
             newObject.GetComponent<IngameObject>().StartObject();
         }
 
-        if(ido == 3)
+        if(place == 3)
         {
-            int ido_2 = Random.Range(0, middleObjects.Length);
-            GameObject newObject = Instantiate(middleObjects[ido_2]);
+            int index = Random.Range(0, middleObjects.Length);
+            GameObject newObject = Instantiate(middleObjects[index]);
             newObject.transform.position = middleObjectPos.position;
             newObject.GetComponent<IngameObject>().StartObject();
         }
 
-        if (ido == 5)
+        if (place == 5)
         {
-            int ido_2 = Random.Range(0, middleObjects.Length);
-            GameObject newObject = Instantiate(middleObjects[ido_2]);
+            int index = Random.Range(0, middleObjects.Length);
+            GameObject newObject = Instantiate(middleObjects[index]);
             newObject.transform.position = middleObjectPos.position;
             newObject.GetComponent<IngameObject>().StartObject();
         }
 
-        if (ido == 7)
+        if (place == 7)
         {
-            int ido_2 = Random.Range(0, upObjects.Length);
-            GameObject newObject = Instantiate(upObjects[ido_2]);
+            int index = Random.Range(0, upObjects.Length);
+            GameObject newObject = Instantiate(upObjects[index]);
             newObject.transform.position = upObjectPos.position;
             newObject.GetComponent<IngameObject>().StartObject();
         }
 
-        if (ido == 8)
+        if (place == 8)
         {
-            int ido_2 = Random.Range(0, middleObjects.Length);
-            GameObject newObject = Instantiate(middleObjects[ido_2]);
+            int index = Random.Range(0, middleObjects.Length);
+            GameObject newObject = Instantiate(middleObjects[index]);
             newObject.transform.position = middleObjectPos.position;
             newObject.GetComponent<IngameObject>().StartObject();
         }

@@ -9,7 +9,7 @@ public class AuthMenu : MonoBehaviour
     public InputField input;
     public Text error;
     private string userAgent = "Mozilla/5.0 (Windows NT 10.0; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/55.0.2883.87 Safari/537.36";
-    Dictionary<string, string> ht = new Dictionary<string, string>();
+    Dictionary<string, string> headers = new Dictionary<string, string>();
 
     private void Start()
     {
@@ -22,8 +22,8 @@ public class AuthMenu : MonoBehaviour
 
     IEnumerator Check(string username)
     {
-        ht["User-Agent"] = userAgent;
-        WWW w = new WWW("https://game-server.example/swampyfish/userExist.php?username=" + WWW.EscapeURL(username), null, ht);
+        headers["User-Agent"] = userAgent;
+        WWW w = new WWW("https://game-server.example/swampyfish/userExist.php?username=" + WWW.EscapeURL(username), null, headers);
         yield return w;
 
         if (w.error != null)

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 public class LoadingScene : MonoBehaviour
 {
     private string userAgent = "Mozilla/5.0 (Windows NT 10.0; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/55.0.2883.87 Safari/537.36";
-    Dictionary<string, string> ht = new Dictionary<string, string>();
+    Dictionary<string, string> headers = new Dictionary<string, string>();
 
     public void Awake()
     {
@@ -18,8 +18,8 @@ public class LoadingScene : MonoBehaviour
 
     IEnumerator GetEvent()
     {
-        ht["User-Agent"] = userAgent;
-        WWW w = new WWW("https://game-server.example/swampyfish/eventSpecials.php", null, ht);
+        headers["User-Agent"] = userAgent;
+        WWW w = new WWW("https://game-server.example/swampyfish/eventSpecials.php", null, headers);
         yield return w;
 
         if (w.error != null)

@@ -13,7 +13,7 @@ public class ScoreReader : MonoBehaviour
     }
 
     private string userAgent = "Mozilla/5.0 (Windows NT 10.0; WOW64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/55.0.2883.87 Safari/537.36";
-    Dictionary<string, string> ht = new Dictionary<string, string>();
+    Dictionary<string, string> headers = new Dictionary<string, string>();
 
     public static void Write(string username, string score)
     {
@@ -38,8 +38,8 @@ public class ScoreReader : MonoBehaviour
 
     IEnumerator GetScore()
     {
-        ht["User-Agent"] = userAgent;
-        WWW w = new WWW("http://game-server.example/swampyfish/swampyfish.php", null, ht);
+        headers["User-Agent"] = userAgent;
+        WWW w = new WWW("http://game-server.example/swampyfish/swampyfish.php", null, headers);
         yield return w;
 
         if (w.error != null)
@@ -52,8 +52,8 @@ public class ScoreReader : MonoBehaviour
 
     IEnumerator WriteData(string url)
     {
-        ht["User-Agent"] = userAgent;
-        WWW w = new WWW(url, null, ht);
+        headers["User-Agent"] = userAgent;
+        WWW w = new WWW(url, null, headers);
         yield return w;
     }
 }

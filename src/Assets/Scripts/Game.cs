@@ -47,7 +47,7 @@ public class Game : MonoBehaviour
     bool countingClicks;
     int mouseclicks;
     bool started;
-    float yVelocity;
+    float angleVelocity;
     public int health;
 
     public bool RageMode
@@ -179,7 +179,7 @@ public class Game : MonoBehaviour
             {
                 var dir = target.position - fish.position;
                 float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
-                fish.rotation = Quaternion.Euler(0, 0, Mathf.SmoothDampAngle(fish.rotation.eulerAngles.z, angle, ref yVelocity, lookSpeed));
+                fish.rotation = Quaternion.Euler(0, 0, Mathf.SmoothDampAngle(fish.rotation.eulerAngles.z, angle, ref angleVelocity, lookSpeed));
                 RageMode = false;
             }
         }

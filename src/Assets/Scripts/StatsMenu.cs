@@ -23,13 +23,11 @@ public class StatsMenu : MonoBehaviour
         players.Add(new Player { username = "<color=white>Your Last:</color>", score = "<color=white>" + PlayerPrefs.GetInt("TotalScore") + "</color>" });
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
-            List<string> list = new List<string>();
-            list = json.Split(',').ToList();
+            List<string> list = json.Split(',').ToList();
             list.RemoveAt(list.Count - 1);
             foreach (var x in list)
             {
-                string[] user = new string[] { };
-                user = x.Split(':');
+                string[] user = x.Split(':');
                 Debug.Log(x);
                 players.Add(new Player { username = user[0].Replace(" ", string.Empty), score = user[1] });
             }

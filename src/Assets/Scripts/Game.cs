@@ -210,21 +210,21 @@ public class Game : MonoBehaviour
 
         if (!freezed)
         {
-            float s = 2.0f;
+            float step = 2.0f;
             
             if (Game.GameSpeed == GameSpeed.Slow)
-                s = slowSpeed * Time.deltaTime;
+                step = slowSpeed * Time.deltaTime;
             
             if (Game.GameSpeed == GameSpeed.Normal)
-                s = speed * Time.deltaTime;
+                step = speed * Time.deltaTime;
            
             if (Game.GameSpeed == GameSpeed.Fast)
             {
-                s = fastSpeed * Time.deltaTime;
+                step = fastSpeed * Time.deltaTime;
                 RageMode = true;
             }
             
-            fish.position = Vector3.MoveTowards(fish.position, target.position, s);
+            fish.position = Vector3.MoveTowards(fish.position, target.position, step);
         }
     }
 

@@ -81,7 +81,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_LoadingGoesToAuthOrToTheMainMenuOffline()
+    public void LoadingGoesToAuthOrToTheMainMenuOffline()
     {
         Begin(username: "swimmer");
         Assert.Equal("mainMenu", Engine.scene);
@@ -92,7 +92,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_SignUpRefusesBadNamesAndOfflineGoesToMain()
+    public void SignUpRefusesBadNamesAndOfflineGoesToMain()
     {
         Open();
         Engine.Frame();
@@ -108,7 +108,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_MainMenuPlaysSnapshotsAndOpensScenes()
+    public void MainMenuPlaysSnapshotsAndOpensScenes()
     {
         var output = new StringWriter();
         Console.SetOut(output);
@@ -123,7 +123,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_ARunScoresAndObjectsComeFromTheRight()
+    public void ARunScoresAndObjectsComeFromTheRight()
     {
         Begin(username: "swimmer");
         Program.Do("click StartGame");
@@ -151,7 +151,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_RapidTapsStartRageModeUntilTheyStop()
+    public void RapidTapsStartRageModeUntilTheyStop()
     {
         var game = StartRun();
         for (int i = 0; i < 6; i++)
@@ -166,7 +166,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_FoodGivesHealthAndObstaclesTakeItThenEndTheRun()
+    public void FoodGivesHealthAndObstaclesTakeItThenEndTheRun()
     {
         var game = StartRun();
         var food = Hit("Food");
@@ -183,7 +183,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_ForceEndSavesTheScoresAndGameOverShowsThem()
+    public void ForceEndSavesTheScoresAndGameOverShowsThem()
     {
         StartRun();
         Hit("Food");
@@ -202,7 +202,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_ResetStatsOfflineClearsTheUser()
+    public void ResetStatsOfflineClearsTheUser()
     {
         Begin(username: "swimmer");
         PlayerPrefs.SetInt("Score", 7);
@@ -213,7 +213,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_TheStoredEventSwitchesTheCapOn()
+    public void TheStoredEventSwitchesTheCapOn()
     {
         Begin(username: "swimmer", specialEvent: "christmas");
         Program.Do("click StartGame");
@@ -221,7 +221,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_Online_TheServersEventIsStoredLowerCased()
+    public void Online_TheServersEventIsStoredLowerCased()
     {
         Begin(Server("Christmas"));
         Assert.Equal(("auth", "christmas"), (Engine.scene, PlayerPrefs.GetString("SpecialEvent")));
@@ -233,7 +233,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_Online_AFreeNameIsStoredAndATakenOneRefused()
+    public void Online_AFreeNameIsStoredAndATakenOneRefused()
     {
         string server = Server();
         Ask(server, "post.php?username=taken&score=5");
@@ -247,7 +247,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_J8_J9_Online_TheTotalIsPostedListedAndDeleted()
+    public void Online_TheTotalIsPostedListedAndDeleted()
     {
         string server = Server();
         Ask(server, "post.php?username=best&score=100000");

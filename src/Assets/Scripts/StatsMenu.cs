@@ -18,12 +18,12 @@ public class StatsMenu : MonoBehaviour
     public GameObject playerObject;
     public Transform content;
 
-    public void RenderUsers(string json)
+    public void RenderUsers(string users)
     {
         players.Add(new Player { username = "<color=white>Your Last:</color>", score = "<color=white>" + PlayerPrefs.GetInt("TotalScore") + "</color>" });
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
-            List<string> list = json.Split(',').ToList();
+            List<string> list = users.Split(',').ToList();
             list.RemoveAt(list.Count - 1);
             foreach (var x in list)
             {
